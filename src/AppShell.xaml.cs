@@ -68,13 +68,17 @@ namespace DravoVo
             {
                 var httpClient = new HttpClient();
                 // The installed version is identified by VersionName, not by the numeric Version.
-                var response = await httpClient.GetAsync($"{Contants.NorvenorUrl}/platform/app/android/{Contants.VersionName}/get");
+                var response = await httpClient.GetAsync($"{Contants.NorvenorUrl}platform/app/android/{Contants.VersionName}/get");
 
                 // A non-success status is skipped silently, and no error is raised.
                 if (response.IsSuccessStatusCode)
                 {
                     var json = await response.Content.ReadAsStringAsync();
                     var versions = await response.Content.ReadFromJsonAsync<List<PlatformAppVersion>>();
+                    if (versions.Any(v => v.Locked))
+                    {
+                        await GoToAsync("AppLockedPage");
+                    }
                 }
 
             }

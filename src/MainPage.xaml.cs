@@ -1,5 +1,4 @@
 using DravoVo.Auth;
-using DravoVo.Core;
 using DravoVo.Payments;
 using DravoVo.Payments.SellProducts;
 using DravoVo.Norvenor.Models;
