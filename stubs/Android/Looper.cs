@@ -11,8 +11,6 @@ namespace Android.OS
         private DateTime _lastWork = DateTime.UtcNow;
         private bool _running;
 
-        public static Looper MainLooper { get; private set; }
-
         /// <summary>The exception that escaped the app's code and ended the looper, as Android ends the app.</summary>
         public Exception Crash { get; private set; }
 
@@ -25,14 +23,12 @@ namespace Android.OS
             thread.Start();
         }
 
-        /// <summary>Starts a new UI thread and makes it the main looper.</summary>
+        /// <summary>Starts a new UI thread, whose dispatcher MAUI's objects created on it use.</summary>
         public static Looper PrepareMainLooper()
         {
             DispatcherProvider.SetCurrent(new LooperDispatcherProvider());
-            return MainLooper = new Looper();
+            return new Looper();
         }
-
-        public static Looper MyLooper() => _myLooper;
 
         public bool IsCurrentThread => _myLooper == this;
 
@@ -118,13 +114,7 @@ namespace Android.OS
         {
             public override void Post(SendOrPostCallback d, object state) => looper.Post(() => d(state));
 
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (looper.IsCurrentThread)
-                    d(state);
-                else
-                    looper.Run(() => { d(state); return 0; });
-            }
+            public override void Send(SendOrPostCallback d, object state) => looper.Run(() => { d(state); return 0; });
 
             public override SynchronizationContext CreateCopy() => this;
         }

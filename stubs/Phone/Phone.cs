@@ -81,14 +81,15 @@ public class Phone
             return null;
         var name = words.Length > 1 ? words[1] : null;
         var rest = words.Length > 1 ? line.Trim().Split(' ', 2)[1] : null;
+        var text = words.Length > 2 ? words[2] : "";
         var answer = Looper.Run(() => words[0] switch
         {
             "look" => null,
             "menu" when name == null => string.Join("\n", Shell.Items.Select(i => i.Title)),
             "menu" => OpenMenu(rest),
             "tap" => Tap(name),
-            "type" => Find<Entry>(name, e => e.Text = words.Length > 2 ? words[2] : ""),
-            "pick" => Find<Picker>(name, p => p.SelectedIndex = p.Items.IndexOf(words.Length > 2 ? words[2] : "")),
+            "type" => Find<Entry>(name, e => e.Text = text),
+            "pick" => Find<Picker>(name, p => p.SelectedIndex = p.Items.IndexOf(text)),
             "toggle" => Find<Switch>(name, s => s.IsToggled = !s.IsToggled),
             "back" => Shell.SendBackButtonPressed() ? null : "nothing to go back to",
             _ => $"unknown command: {words[0]}",
