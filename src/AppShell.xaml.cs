@@ -66,7 +66,7 @@ namespace DravoVo
             // failure is caught here.
             try
             {
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 // The installed version is identified by VersionName, not by the numeric Version.
                 var response = await httpClient.GetAsync($"{Contants.NorvenorUrl}platform/app/android/{Contants.VersionName}/get");
 

@@ -34,7 +34,7 @@ namespace DravoVo
                 var wifiManager = (WifiManager)Application.Context.GetSystemService("wifi");
                 // The Wi-Fi manager gives the address as an int, and IPAddress reads it as four
                 // bytes, lowest byte first, matching how Android packs it.
-                var wifiAddress = new IPAddress(wifiManager.ConnectionInfo.IpAddress);
+                var wifiAddress = new IPAddress((uint)wifiManager.ConnectionInfo.IpAddress);
                 return $"http://{wifiAddress}";
             }
             // Callers must handle null, which means no Wi-Fi transport.

@@ -146,12 +146,12 @@ namespace DravoVo.Norvenor
                     else
                     {
                          await response.Content.ReadAsStringAsync();
-                        // Error bodies are also parsed as AuthResponse, so a non-JSON error body
-                        // throws here and is not caught by the HttpRequestException handler.
+                        // Error bodies are also parsed as AuthResponse; a non-JSON error body throws
+                        // here, and the handler below returns its message.
                         AuthResponse = await response.Content.ReadFromJsonAsync<AuthResponse>();
                     }
                 }
-                catch (HttpRequestException hre)
+                catch (Exception hre)
                 {
                     Console.WriteLine("\nException Caught!");
                     Console.WriteLine("Message :{0} ", hre.Message);

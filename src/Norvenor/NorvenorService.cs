@@ -81,13 +81,13 @@ namespace DravoVo.Norvenor
                         // The limit is passed straight into the query, for example limit 5 gives
                         // "accounts/get?balance=true&limit=5".
                         HttpResponseMessage response = await httpClient.GetAsync("accounts/get?balance=true&limit=" + limit.ToString());
-                        // A non-success status throws here and becomes a null result in the
-                        // handler below.
-                        response.EnsureSuccessStatusCode();
                         await response.Content.ReadAsStringAsync();
 
                         try
                         {
+                            // A non-success status throws into the handler below: 401 or 403 ends
+                            // the login, any other leaves a null result.
+                            response.EnsureSuccessStatusCode();
                             var jsonResponse = await response.Content.ReadAsStringAsync();
                             Accounts = await response.Content.ReadFromJsonAsync<List<UserAccountResponse>>();
                         }
@@ -101,7 +101,7 @@ namespace DravoVo.Norvenor
                         return Accounts;
 
                     }
-                    catch (HttpRequestException e)
+                    catch (Exception e) when (e is not NorvenorUnauthorizedLoginException)
                     {
                         Console.WriteLine($"Request error: {e.Message}");
                         return null;
@@ -179,11 +179,12 @@ namespace DravoVo.Norvenor
                             {
                                 throw new NorvenorUnauthorizedLoginException("Unauthorized login");
                             }
+                            res.Message = ex.Message;
                         }
 
                     }
                 }
-                catch (HttpRequestException hre)
+                catch (Exception hre) when (hre is not NorvenorUnauthorizedLoginException)
                 {
                     Console.WriteLine("\nException Caught!");
                     Console.WriteLine("Message :{0} ", hre.Message);
@@ -230,11 +231,12 @@ namespace DravoVo.Norvenor
                             {
                                 throw new NorvenorUnauthorizedLoginException("Unauthorized login");
                             }
+                            res.Message = ex.Message;
                         }
 
                     }
                 }
-                catch (HttpRequestException hre)
+                catch (Exception hre) when (hre is not NorvenorUnauthorizedLoginException)
                 {
                     Console.WriteLine("\nException Caught!");
                     Console.WriteLine("Message :{0} ", hre.Message);
@@ -282,11 +284,12 @@ namespace DravoVo.Norvenor
                             {
                                 throw new NorvenorUnauthorizedLoginException("Unauthorized login");
                             }
+                            SetPropertyValue(res, nameof(ex.Message), ex.Message);
                         }
 
                     }
                 }
-                catch (HttpRequestException hre)
+                catch (Exception hre) when (hre is not NorvenorUnauthorizedLoginException)
                 {
                     Console.WriteLine("\nException Caught!");
                     Console.WriteLine("Message :{0} ", hre.Message);

@@ -43,6 +43,12 @@ public partial class ChargePage : ContentPage
         // If the amount does not parse as a decimal, nothing is sent and no feedback is shown.
         if (decimal.TryParse(AmountEntry.Text, out decimal amount))
         {
+            if (SelectedCurrency == null)
+            {
+                ChargeUserFeedback.Text = "Please select a currency";
+                Charging = false;
+                return;
+            }
             var request = new ChargeUserRequest
             {
                 Currency = SelectedCurrency.CurrencyName,
@@ -57,8 +63,8 @@ public partial class ChargePage : ContentPage
 
             try
             {
-                // Only NorvenorUnauthorizedLoginException is caught; any other failure leaves the
-                // await unhandled.
+                // Only NorvenorUnauthorizedLoginException reaches here; other failures come back as
+                // the response's message.
                 var response = await _norvenorService.PostRequestAsync<ChargeUserResponse, ChargeUserRequest>("charges", request);
                 if (response.Success)
                 {

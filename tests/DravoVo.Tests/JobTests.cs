@@ -29,6 +29,8 @@ public class JobTests
         var wifi = session.Phone.Services.GetRequiredService<WiFiNetwork>();
         Network.Active = new Network(TransportType.Wifi, BitConverter.ToInt32([10, 1, 2, 3]));
         Assert.Equal("http://10.1.2.3", await wifi.GetHotspotAddress());
+        Network.Active = new Network(TransportType.Wifi, BitConverter.ToInt32([192, 168, 1, 200]));
+        Assert.Equal("http://192.168.1.200", await wifi.GetHotspotAddress());
         Network.Active = new Network(TransportType.Cellular);
         Assert.Null(await wifi.GetHotspotAddress());
         Network.Active = null;
@@ -54,6 +56,13 @@ public class JobTests
         session.Sees("Please enter your username and password");
         session.Do("type PasswordEntry wrong", "tap LoginBtn");
         session.Sees("Wrong username or password");
+        var auth = session.Phone.Services.GetRequiredService<Norvenor.AuthenticationService>();
+        var api = auth.BaseAddress;
+        auth.BaseAddress = new Uri(api, "missing/");
+        session.Do("tap LoginBtn");
+        session.Sees("The input does not contain any JSON tokens");
+        Assert.False(auth.LoggingIn);
+        auth.BaseAddress = api;
         session.Do("type PasswordEntry lovelace", "tap LoginBtn");
         session.Shows<MainPage>();
         session.Sees("Hi, Ada");
@@ -92,11 +101,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Charge_ShowsTheSuccessPage_OrTheRefusal()
+    public void Charge_AsksForACurrency_ShowsTheRefusal_OrTheSuccessPage()
     {
         using var session = new Session();
         session.LogIn();
-        session.Do("tap ChargeStackLayout", "type ChargeNumberEntry 9999", "pick CurrencyEntry British Pound", "type AmountEntry 5", "tap ChargePayment");
+        session.Do("tap ChargeStackLayout", "type ChargeNumberEntry 9999", "type AmountEntry 5", "tap ChargePayment");
+        session.Sees("Please select a currency");
+        session.Do("pick CurrencyEntry British Pound", "tap ChargePayment");
         session.Sees("No account found for charge number 9999");
         session.Do("type ChargeNumberEntry 2001", "tap ChargePayment");
         session.Shows<ChargeUserSuccessPage>();
