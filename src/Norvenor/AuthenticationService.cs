@@ -56,7 +56,7 @@ namespace DravoVo.Norvenor
 
         public bool LoggedIn { get; set; }
 
-        public string Aproperty { get; set; }
+        public string LoginStatus { get; set; }
             
         public AuthResponse AuthResponse { get; set; }
 
@@ -140,7 +140,7 @@ namespace DravoVo.Norvenor
                         AuthResponse = await response.Content.ReadFromJsonAsync<AuthResponse>();
                         LoggingIn = false;
                         LoggedIn = true;
-                        Aproperty = "LOGGED IN!";
+                        LoginStatus = "LOGGED IN!";
 
                     }
                     else
