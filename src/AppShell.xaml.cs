@@ -73,7 +73,6 @@ namespace DravoVo
                 // A non-success status is skipped silently, and no error is raised.
                 if (response.IsSuccessStatusCode)
                 {
-                    var json = await response.Content.ReadAsStringAsync();
                     var versions = await response.Content.ReadFromJsonAsync<List<PlatformAppVersion>>();
                     if (versions.Any(v => v.Locked))
                     {

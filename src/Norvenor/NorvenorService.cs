@@ -88,7 +88,6 @@ namespace DravoVo.Norvenor
                             // A non-success status throws into the handler below: 401 or 403 ends
                             // the login, any other leaves a null result.
                             response.EnsureSuccessStatusCode();
-                            var jsonResponse = await response.Content.ReadAsStringAsync();
                             Accounts = await response.Content.ReadFromJsonAsync<List<UserAccountResponse>>();
                         }
                         catch (Exception ex)
