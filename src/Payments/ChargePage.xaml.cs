@@ -15,8 +15,7 @@ public partial class ChargePage : ContentPage
     public Currency SelectedCurrency { get; set; }
 
     /// <summary>
-    /// Dependencies arrive through the constructor; the service provider is stored but not used by
-    /// the code shown here.
+    /// Dependencies arrive through the constructor; the service provider is stored but not used.
     /// </summary>
     public ChargePage(IServiceProvider serviceProvider, NorvenorService norvenorService, AuthenticationService authenticationService)
     {
